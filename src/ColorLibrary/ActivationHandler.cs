@@ -25,11 +25,12 @@ namespace ColorLibrary
                     var mainWindow = new FolderColorPicker.MainWindow();
                     Application.Current.MainWindow = mainWindow;
                     mainWindow.DataContext = MainViewModel.Current;
+                    mainWindow.Show();
                 }));
             }
             else
             {
-                Application.Current.Dispatcher?.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(currentWindow.Activate));
+                Application.Current.Dispatcher?.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => currentWindow.Activate()));
             }
 
             // Only the first argument is checked for an activation link; an empty argument list
@@ -42,10 +43,8 @@ namespace ColorLibrary
             if (string.IsNullOrEmpty(licenseKey)) return;
             Application.Current.Dispatcher?.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
-                // Nothing is opened when no activation window exists yet, so the key is dropped in
-                // that case.
-                if(ActivationWindow.Current==null) return;
-                ActivationWindow.Current.Hide();
+                if(LicenseWindow.Current==null) return;
+                LicenseWindow.Current.Hide();
                 MainViewModel.Current.Activation.OpenActivationWindow(licenseKey);
 
             }));

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using Common.Core.Logging;
-using FolderColorPicker.Properties;
 using Common.WinInterop.Helpers;
 using FolderColorPicker.Windows;
 using GoogleAnalytics.MeasurementProtocol;
