@@ -72,15 +72,16 @@ namespace ColorLibrary
         {
             try
             {
-                var registryKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Dratedex\FC2", false);
-
-                if (registryKey == null)
+                using (var registryKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Dratedex\FC2", false))
                 {
-                    return false;
-                }
+                    if (registryKey == null)
+                    {
+                        return false;
+                    }
 
-                // A missing value comes back as null, which Convert.ToBoolean turns into false.
-                return System.Convert.ToBoolean(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(registryKey, "AllowAnonymousReport", null, Microsoft.Win32.RegistryValueOptions.None));
+                    // A missing value comes back as null, which Convert.ToBoolean turns into false.
+                    return System.Convert.ToBoolean(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(registryKey, "AllowAnonymousReport", null, Microsoft.Win32.RegistryValueOptions.None));
+                }
             }
 
             catch (System.Exception)
@@ -95,13 +96,14 @@ namespace ColorLibrary
         /// </summary>
         protected override bool TryGetTrackingId(out string trackingId)
         {
-            var registryKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Dratedex", false);
-
-            if (registryKey != null)
+            using (var registryKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Dratedex", false))
             {
-                trackingId = System.Convert.ToString(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(registryKey, "tid", null, Microsoft.Win32.RegistryValueOptions.None));
+                if (registryKey != null)
+                {
+                    trackingId = System.Convert.ToString(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(registryKey, "tid", null, Microsoft.Win32.RegistryValueOptions.None));
 
-                return true;
+                    return true;
+                }
             }
 
             trackingId = null;
@@ -114,13 +116,14 @@ namespace ColorLibrary
         /// </summary>
         protected override bool TryGetVendorName(out string vendorName)
         {
-            var registryKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Dratedex\FC2", false);
-
-            if (registryKey != null)
+            using (var registryKey = Common.WinInterop.Helpers.RegistryHelper.SafeOpenSubKey(Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Dratedex\FC2", false))
             {
-                vendorName = System.Convert.ToString(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(registryKey, "vendor", null, Microsoft.Win32.RegistryValueOptions.None));
+                if (registryKey != null)
+                {
+                    vendorName = System.Convert.ToString(Common.WinInterop.Helpers.RegistryHelper.SafeGetValue(registryKey, "vendor", null, Microsoft.Win32.RegistryValueOptions.None));
 
-                return true;
+                    return true;
+                }
             }
 
             vendorName = "Dratedex";

@@ -319,10 +319,12 @@ namespace FolderColorPicker
             AllowAnalyticsTracking = false;
             try
             {
-                RegistryKey settingsKey = RegistryHelper.SafeOpenSubKey(Registry.LocalMachine, @"SOFTWARE\Dratedex\FC2", false);
-                if (settingsKey != null)
+                using (RegistryKey settingsKey = RegistryHelper.SafeOpenSubKey(Registry.LocalMachine, @"SOFTWARE\Dratedex\FC2", false))
                 {
-                    this.AllowAnalyticsTracking = Convert.ToBoolean(RegistryHelper.SafeGetValue(settingsKey, "AllowAnonymousReport", null));
+                    if (settingsKey != null)
+                    {
+                        this.AllowAnalyticsTracking = Convert.ToBoolean(RegistryHelper.SafeGetValue(settingsKey, "AllowAnonymousReport", null));
+                    }
                 }
             }
             catch (Exception e)
