@@ -137,7 +137,7 @@ namespace FolderColorPicker
 
             // An activation link must be the only argument; it is handled before folder parsing
             // and skips the rest of startup.
-            if(e.Args.Length==1 && Regex.IsMatch(e.Args[0], @"(?:^(?i)fc2uw):(?://)?[Aa]ctivation=(?<key>\S+)"))
+            if(e.Args.Length==1 && ActivationUriParser.Current.IsActivationUri(e.Args[0]))
             {
                 ColorLibrary.ActivationHandler.HandleActivation(e.Args);
                 return;

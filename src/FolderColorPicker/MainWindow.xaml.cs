@@ -19,7 +19,6 @@ namespace FolderColorPicker
         {
             InitializeComponent();
             current = this;
-            DataContext = MainViewModel.Current;
             Closed += (sender, args) => isClosed = true;
 
             // A colour given on the context menu is applied at once, without showing the palette.
