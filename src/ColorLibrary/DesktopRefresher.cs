@@ -12,7 +12,7 @@ namespace ColorLibrary
         {
             // Association-changed event with flush, so the shell redraws icons before returning;
             // both item pointers stay null.
-            int result = ShChangeNotify(0x08000000, 0x1000, IntPtr.Zero, IntPtr.Zero);
+            ShChangeNotify(0x08000000, 0x1000, IntPtr.Zero, IntPtr.Zero);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace ColorLibrary
         {
             // A null parameter formats as an empty string, leaving a trailing slash in the link;
             // target is inserted without URL encoding.
-            bool result = ProcessHelper.SafeStartBrowserLink(string.Format("{0}/v1/{1}/{2}/helper/social/{3}/{4}/{5}",
+            ProcessHelper.SafeStartBrowserLink(string.Format("{0}/v1/{1}/{2}/helper/social/{3}/{4}/{5}",
                         "https://api.dratedex.example/live/app-manager",
                         "fc2",
                         "win",

@@ -17,8 +17,6 @@ namespace ColorLibrary
             appVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 
             isAnonymousReportAllowed = ReadAllowAnonymousReport();
-
-            return;
         }
 
         /// <summary>
@@ -29,18 +27,12 @@ namespace ColorLibrary
         {
             get
             {
-                TrackingSettings b;
-
-                b = instance;
-
-                if (b == null)
+                if (instance == null)
                 {
-                    b = new TrackingSettings();
-
-                    instance = b;
+                    instance = new TrackingSettings();
                 }
 
-                return b;
+                return instance;
             }
         }
 

@@ -253,7 +253,7 @@ namespace FolderColorPicker
                 {
                     // A refused UAC prompt throws and is ignored; the current instance shuts down
                     // either way.
-                    Process process = Process.Start(startInfo);
+                    Process.Start(startInfo);
                 }
                 catch (Exception)
                 {
@@ -287,7 +287,7 @@ namespace FolderColorPicker
                                                       AppFolderName);
             if (!Directory.Exists(appDataFolder))
             {
-                var createdDirectory = Directory.CreateDirectory(appDataFolder);
+                Directory.CreateDirectory(appDataFolder);
             }
         }
 
@@ -298,7 +298,7 @@ namespace FolderColorPicker
         {
             // Disabled tracking returns false without queuing the measurement.
             if (!AllowAnalyticsTracking) return false;
-            var added = GoogleTracker.AddMeasurement(measurement);
+            GoogleTracker.AddMeasurement(measurement);
             var tracked = GoogleTracker.Track();
             if (!tracked)
             {
