@@ -216,16 +216,15 @@ namespace FolderColorPicker
                 var accessRules = Directory.GetAccessControl(folderPath).GetAccessRules(true, true, typeof(SecurityIdentifier));
                 WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
 
-                foreach (var t in accessRules)
+                foreach (var accessRule in accessRules)
                 {
-                    var rule = t as System.Security.AccessControl.FileSystemAccessRule;
+                    var rule = accessRule as System.Security.AccessControl.FileSystemAccessRule;
                     if (rule == null) continue;
                     if (rule.IdentityReference == null) continue;
                     if (!(rule.IdentityReference is SecurityIdentifier sid)) continue;
                     if (!principal.IsInRole(sid)) continue;
                     if ((rule.FileSystemRights & System.Security.AccessControl.FileSystemRights.ReadData) == 0) continue;
                     if ((rule.FileSystemRights & System.Security.AccessControl.FileSystemRights.WriteData) == 0) continue;
-                    if ((rule.FileSystemRights & System.Security.AccessControl.FileSystemRights.ReadData) == 0) continue;
                     if ((rule.FileSystemRights & System.Security.AccessControl.FileSystemRights.ExecuteFile) == 0) continue;
                     if ((rule.FileSystemRights & System.Security.AccessControl.FileSystemRights.ReadAttributes) == 0) continue;
                     if ((rule.FileSystemRights & System.Security.AccessControl.FileSystemRights.ReadExtendedAttributes) == 0) continue;
