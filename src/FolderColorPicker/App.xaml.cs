@@ -23,6 +23,12 @@ namespace FolderColorPicker
     public partial class App : Application
     {
         private string appDataFolder;
+
+        public string AppDataFolder
+        {
+            get { return appDataFolder; }
+        }
+
         public static List<string> FolderPaths = new List<string>();
         private static bool hasColor = false;
         private static System.Drawing.Color color = System.Drawing.Color.Transparent;

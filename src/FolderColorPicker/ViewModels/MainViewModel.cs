@@ -1,5 +1,4 @@
-using System;
-using System.IO;
+using System.Windows;
 using ColorLibrary;
 
 namespace FolderColorPicker.ViewModels
@@ -15,7 +14,7 @@ namespace FolderColorPicker.ViewModels
 
         public void ColorFolders(System.Drawing.Color color)
         {
-            var iconFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), App.AppFolderName);
+            var iconFolder = ((App)Application.Current).AppDataFolder;
             foreach (var folderPath in App.FolderPaths)
             {
                 FolderColorSetter.SetColor(folderPath, color, iconFolder);
